@@ -120,22 +120,22 @@ public class BlockManager : MonoBehaviour {
 		
 		if (stage == Stage.GreenHills) {
 			okLeaderboardID = 1378;
-			googleLeaderboardID = "LEADERBOARD_ID_GREEN_HILLS";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_GREEN_HILLS";
 		} else if (stage == Stage.Saloon) {
 			okLeaderboardID = 1379;
-			googleLeaderboardID = "LEADERBOARD_ID_SALOON";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_SALOON";
 		} else if (stage == Stage.Trip) {
 			okLeaderboardID = 1380;
-			googleLeaderboardID = "LEADERBOARD_ID_TRIP";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_TRIP";
 		} else if (stage == Stage.Starfield) {
 			okLeaderboardID = 1381;
-			googleLeaderboardID = "LEADERBOARD_ID_STARFIELD";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_STARFIELD";
 		} else if (stage == Stage.DasDystopia) {
 			okLeaderboardID = 1382;
-			googleLeaderboardID = "LEADERBOARD_ID_DAS_DYSTOPIA";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_DAS_DYSTOPIA";
 		} else if (stage == Stage.SecretWorld) {
 			okLeaderboardID = 2535;
-			googleLeaderboardID = "LEADERBOARD_ID_SECRET_WORLD";
+			googleLeaderboardID = "GOOGLE_LEADERBOARD_ID_SECRET_WORLD";
 		}
 				
 		string stageName = Application.loadedLevelName;

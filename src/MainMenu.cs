@@ -532,7 +532,7 @@ public class MainMenu : MonoBehaviour {
 			_audioStyle = mainHUDSkin.GetStyle("MutedButton");
 		}
 		
-		if (GUI.Button(new Rect((((_leftWall + 3.25f*size)), (5.25f*size), 1.5f*size, 1.5f*size)), "", _musicStyle)) {
+		if (GUI.Button(new Rect(((_leftWall + 3.25f*size)), (5.25f*size), 1.5f*size, 1.5f*size), "", _musicStyle)) {
 			MainMenuMusic.Instance.ToggleMuteMusic();
 			Clicker.Instance.Click();
 		}

@@ -127,7 +127,7 @@ public class MainMenuMusic : MonoBehaviour {
 		PlayerPrefs.Save();
 	}
 
-	IEnumerator IntroThenLoopMusic() {
+	public IEnumerator IntroThenLoopMusic() {
 		introSource.Play();
 		// The loop starts after the intro clip's length, which assumes the intro plays from its
 		// start.

@@ -245,7 +245,7 @@ public class StageSelect : MonoBehaviour {
 			audio.PlayOneShot (cashInClip);
 			InitialiseCustomiseData ();
 		
-		}else if(type == "LATER") {
+		}else if(type == "REMIND") {
 			
 			// Resetting the count to 2 brings the popup back on the fourth visit from now: the
 			// count goes 2, 3, 4, 5, and the popup shows when it is above 4.
@@ -352,7 +352,7 @@ public class StageSelect : MonoBehaviour {
 					_selectedCharacter = character;
 					_charLight.color = Color.white;
 					PlayerPrefs.SetString("SelectedCharacter",character.name);
-					spawner.DeleteAndSpawnNew();
+					spawner.DeleteAndSpawnNew(null);
 					// The play button comes back only when the world is unlocked as well as the
 					// character.
 					if(_selectedWorld != null && PlayerPrefs.GetInt("Unlocked"+_selectedCharacter.name) == 1 && !_selectedWorld.locked) {

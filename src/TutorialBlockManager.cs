@@ -307,7 +307,7 @@ public class TutorialBlockManager : MonoBehaviour {
             // Pool miss: the prefab is chosen at random again, so the new block's type can differ
             // from the one picked above.
             activeBlock = (GameObject)Instantiate(blocks[Random.Range(0, blocks.Length)], new Vector3(100f, 100f, 0f), Quaternion.identity);
-            activeBlock.name = System.Enum.GetName(typeof(Block.BlockType), activeBlock.GetComponent<TutorialBlock>().type) + "Block";
+            activeBlock.name = System.Enum.GetName(typeof(TutorialBlock.BlockType), activeBlock.GetComponent<TutorialBlock>().type) + "Block";
             numberObjectsInstantiated++;
         }
 
