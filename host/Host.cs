@@ -109,6 +109,8 @@ public static class Host {
 		}
 		var text = go.GetComponent<GUIText>();
 		if (text != null) line += " text=\"" + text.text + "\"";
+		var mesh = go.GetComponent<TextMesh>();
+		if (mesh != null) line += " text=\"" + mesh.text + "\"";
 		Console.WriteLine(line);
 	}
 }

@@ -103,10 +103,12 @@ namespace UnityEngine {
 		public Color color = Color.white;
 	}
 
-	/// <summary>A pinhole camera looking along +z from its position.</summary>
+	/// <summary>A pinhole camera looking along +z from its position; an orthographic one (half height orthographicSize) casts its rays from its near plane.</summary>
 	public class Camera : Behaviour {
 		public float fieldOfView = 60f;
+		public bool orthographic;
 		public float orthographicSize = 5f;
+		public float nearClipPlane = 0.3f;
 		public Color backgroundColor;
 		public static Camera main {
 			get {
@@ -116,10 +118,15 @@ namespace UnityEngine {
 		private float Focal { get { return Screen.height / 2f / (float)Math.Tan(fieldOfView * Math.PI / 360.0); } }
 		public Vector3 WorldToScreenPoint(Vector3 p) {
 			Vector3 d = p - transform.position;
+			if (orthographic) return new Vector3(Screen.width / 2f + d.x * Screen.height / 2f / orthographicSize, Screen.height / 2f + d.y * Screen.height / 2f / orthographicSize, d.z);
 			float f = Focal;
 			return new Vector3(Screen.width / 2f + d.x * f / d.z, Screen.height / 2f + d.y * f / d.z, d.z);
 		}
 		public Ray ScreenPointToRay(Vector3 screen) {
+			if (orthographic) {
+				float u = orthographicSize / (Screen.height / 2f);
+				return new Ray(transform.position + new Vector3((screen.x - Screen.width / 2f) * u, (screen.y - Screen.height / 2f) * u, nearClipPlane), Vector3.forward);
+			}
 			float f = Focal;
 			return new Ray(transform.position, new Vector3((screen.x - Screen.width / 2f) / f, (screen.y - Screen.height / 2f) / f, 1f));
 		}
