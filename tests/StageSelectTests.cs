@@ -24,7 +24,7 @@ public class StageSelectTests {
 
 	[Fact]
 	public void WorldsShowTheirDetailsAndAClickSelectsOne() {
-		var run = new HostRun(Enter + "; gui; find #1; click 928 288; wait 1; gui; prefs; find #2; find Main Camera; drag 900 300 500 300 0.5; find Main Camera",
+		var run = new HostRun(Enter + "; gui; find #1; click 928 288; wait 1; gui; prefs; find #2; find Main Camera; drag 900 150 500 150 0.5; find Main Camera",
 			Ready + "; int = ProgressGreen Hills = 700");
 		string[] p = Parts(run);
 		Assert.Contains("Box \"GREEN HILLS\\n\\n\\n\\nTRAVELLED: \\n700/1000\\n\\nHIGHSCORE: \\n0\" [StageDetails]", p[0]);

@@ -25,7 +25,15 @@ namespace UnityEngine {
 		public static void ReleaseKey(string name) { if (_held.Remove(name)) _up.Add(name); }
 		public static void PressMouse(Vector2 screenPoint) { mousePosition = screenPoint; _mouseHeld = _mouseDown = true; }
 		public static void ReleaseMouse() { if (_mouseHeld) { _mouseHeld = false; _mouseUp = true; } }
-		public static void SetTouches(params Touch[] touches) { _touches = touches; }
+		/// <summary>The first touch also drives mouse button 0, as the engine does on a phone.</summary>
+		public static void SetTouches(params Touch[] touches) {
+			_touches = touches;
+			if (touches.Length == 0) return;
+			Touch t = touches[0];
+			if (t.phase == TouchPhase.Began) PressMouse(t.position);
+			else mousePosition = t.position;
+			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled) ReleaseMouse();
+		}
 		internal static void EndFrame() {
 			_down.Clear(); _up.Clear(); _mouseDown = _mouseUp = false;
 		}
