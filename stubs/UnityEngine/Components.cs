@@ -78,10 +78,7 @@ namespace UnityEngine {
 		public string state { get; private set; }
 		public void SetBool(string name, bool value) { _parameters[name] = value; }
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
-		public void SetTrigger(string name) { _parameters[name] = true; }
-		public bool GetBool(string name) { object v; return _parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
 		public void SetLayerWeight(int layer, float weight) { _parameters["layer" + layer] = weight; }
-		public float GetLayerWeight(int layer) { object v; return _parameters.TryGetValue("layer" + layer, out v) ? (float)v : 0f; }
 		public void CrossFade(string stateName, float transition) { state = stateName; }
 		public void CrossFade(string stateName, float transition, int layer) { state = stateName; }
 		public void CrossFade(string stateName, float transition, int layer, float normalizedTime) { state = stateName; }

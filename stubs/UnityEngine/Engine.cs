@@ -182,9 +182,6 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) {
 			foreach (var co in Engine._coroutines.Where(c => c.owner == this && c.name == methodName)) co.done = true;
 		}
-		public void StopAllCoroutines() {
-			foreach (var co in Engine._coroutines.Where(c => c.owner == this)) co.done = true;
-		}
 		public static void print(object message) { Debug.Log(message); }
 		internal override Component CloneComponent() {
 			var c = (MonoBehaviour)base.CloneComponent();
@@ -249,7 +246,6 @@ namespace UnityEngine {
 
 	public class AsyncOperation : YieldInstruction {
 		public float progress { get; internal set; }
-		public bool isDone { get { return progress >= 1f; } }
 	}
 
 	public static class Application {

@@ -23,7 +23,6 @@ namespace UnityEngine {
 		public RectOffset padding = new RectOffset();
 		public TextAnchor alignment;
 		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyle() { }
 		public GUIStyle(string name) { this.name = name; }
 	}
 
@@ -97,12 +96,10 @@ namespace UnityEngine {
 		public static void EndScrollView() { if (_scroll.Count > 0) _scroll.Pop(); }
 	}
 
-	public class GUILayoutOption { }
-
 	public static class GUILayout {
 		private static float _y;
 		internal static void BeginFrame() { _y = 0; }
-		public static bool Button(string text, params GUILayoutOption[] options) {
+		public static bool Button(string text) {
 			var r = new Rect(0, _y, 200, 20);
 			_y += 22;
 			return GUI.Button(r, text);

@@ -40,15 +40,12 @@ namespace UnityEngine {
 		internal static bool MouseClickedThisFrame { get { return _mouseUp; } }
 
 		public static bool GetKeyDown(string name) { return _down.Contains(name); }
-		public static bool GetKey(string name) { return _held.Contains(name); }
 		public static bool anyKeyDown { get { return _down.Count > 0 || _mouseDown; } }
-		public static bool anyKey { get { return _held.Count > 0 || _mouseHeld; } }
 		public static bool GetButton(string button) { return _held.Contains(KeyOf(button)) || (button == "Fire1" && _mouseHeld); }
 		public static bool GetButtonDown(string button) { return _down.Contains(KeyOf(button)) || (button == "Fire1" && _mouseDown); }
 		public static bool GetButtonUp(string button) { return _up.Contains(KeyOf(button)) || (button == "Fire1" && _mouseUp); }
 		public static bool GetMouseButton(int button) { return button == 0 && _mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
 		private static string KeyOf(string button) { return button == "Jump" ? "space" : button == "Cancel" ? "escape" : ""; }
 
 		public static Touch[] touches { get { return _touches.ToArray(); } }

@@ -76,7 +76,6 @@ namespace UnityEngine {
 
 		public Transform transform { get { return _transform; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return _active; } }
 		public bool activeInHierarchy { get { return _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) {
 			bool was = activeInHierarchy;
@@ -96,7 +95,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T>() where T : class { return _components.FirstOrDefault(c => c is T) as T; }
 		public Component GetComponent(Type type) { return _components.FirstOrDefault(c => type.IsInstanceOfType(c)); }
-		public Component GetComponent(string type) { return _components.FirstOrDefault(c => c.GetType().Name == type); }
 		public T GetComponentInChildren<T>() where T : class {
 			if (!activeInHierarchy) return null;
 			T own = GetComponent<T>();
@@ -117,9 +115,6 @@ namespace UnityEngine {
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-
-		public void SendMessage(string method) { foreach (var c in _components.ToArray()) Engine.Send(c, method); }
 
 		public static GameObject Find(string name) {
 			return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
@@ -127,7 +122,6 @@ namespace UnityEngine {
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			return Engine.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 
 		/// <summary>Copies this object with its children and components; fields pointing into the
 		/// original are pointed into the copy.</summary>
@@ -193,7 +187,6 @@ namespace UnityEngine {
 		public Collider collider { get { return _gameObject.collider; } }
 		public AudioSource audio { get { return _gameObject.audio; } }
 		public ParticleSystem particleSystem { get { return _gameObject.particleSystem; } }
-		public Camera camera { get { return _gameObject.camera; } }
 		internal virtual Component CloneComponent() { return (Component)MemberwiseClone(); }
 	}
 
@@ -232,13 +225,11 @@ namespace UnityEngine {
 			get { return _parent == null ? _localPosition : _parent.position + _parent.rotation.RotateZ(_localPosition); }
 			set { _localPosition = _parent == null ? value : Quaternion.Euler(0, 0, -_parent.rotation.eulerAngles.z).RotateZ(value - _parent.position); }
 		}
-		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Quaternion rotation {
 			get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
 			set { _localRotation = _parent == null ? value : Quaternion.Euler(value.eulerAngles - _parent.rotation.eulerAngles); }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale {
 			get {
 				Vector3 s = localScale;
@@ -250,7 +241,6 @@ namespace UnityEngine {
 		public Transform GetChild(int i) { return _children[i]; }
 		public Transform Find(string name) { return _children.FirstOrDefault(c => c.gameObject.name == name); }
 		public void Translate(float x, float y, float z) { position = position + new Vector3(x, y, z); }
-		public void Translate(Vector3 v) { position = position + v; }
 		public void Rotate(float x, float y, float z) { _localRotation = Quaternion.Euler(_localRotation.eulerAngles + new Vector3(x, y, z)); }
 		public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }
 	}
