@@ -102,11 +102,12 @@ public static class Host {
 		GameObject go = Engine.FindAny(name);
 		if (go == null) { Console.WriteLine(name + ": not in the scene"); return; }
 		Vector3 p = go.transform.position;
-		string line = string.Format("{0}: active={1} position={2}", name, go.activeInHierarchy, p);
+		string line = string.Format("{0}: active={1} position={2} rotation={3:F0}", name, go.activeInHierarchy, p, go.transform.rotation.eulerAngles.z);
 		if (Camera.main != null) {
 			Vector3 s = Camera.main.WorldToScreenPoint(p);
 			line += string.Format(" screen=({0:F0}, {1:F0})", s.x, Screen.height - s.y);
 		}
+		if (go.renderer != null) line += " color=" + go.renderer.sharedMaterial.color;
 		var text = go.GetComponent<GUIText>();
 		if (text != null) line += " text=\"" + text.text + "\"";
 		var mesh = go.GetComponent<TextMesh>();

@@ -50,7 +50,7 @@ public class StageTests {
 
 	[Fact]
 	public void RunScoresScrollsOneBlockAtATimeAndFlashesLightning() {
-		var run = new HostRun(Play + "scene; find ScoreText; find Ground1; find Background1; find Lightning; " + Blocks + "find #1; wait 5; find ScoreText; find Ground1; find Background1; find Lightning",
+		var run = new HostRun(Play + "scene; find ScoreText; find Ground1; find Background1; find Lightning; " + Blocks + "find #1; wait 5; find ScoreText; find Ground1; find Background1; find Lightning; find IBlock",
 			Prefs("Das Dystopia"));
 		string[] p = Parts(run);
 		Assert.Contains("Das Dystopia", run.Output);
@@ -59,6 +59,8 @@ public class StageTests {
 		Assert.True(Positions(p[1], "Ground1")[0][0] < Positions(p[0], "Ground1")[0][0] - 10);
 		Assert.True(Positions(p[1], "Background1")[0][0] < Positions(p[0], "Background1")[0][0] - 5);
 		Assert.NotEqual(Positions(p[0], "Lightning")[0][0], Positions(p[1], "Lightning")[0][0]);
+		// The blocks' shared material shifts hue as the run goes.
+		Assert.NotEqual(Regex.Match(p[0], "IBlock: .* color=(.*)").Groups[1].Value, Regex.Match(p[1], "IBlock: .* color=(.*)").Groups[1].Value);
 	}
 
 	[Fact]
@@ -68,6 +70,9 @@ public class StageTests {
 		Assert.Equal(3, y.Length);
 		Assert.Equal(y[0] + 2, y[1]);
 		Assert.Equal(y[0] - 1, y[2]);
+		int[] turn = Regex.Matches(run.Output, "position=\\(15\\.50, [^)]*\\) rotation=(\\d+)").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+		Assert.Equal(turn[0], turn[1]);
+		Assert.Equal((turn[0] + 270) % 360, turn[2]);
 	}
 
 	[Fact]
@@ -161,7 +166,7 @@ public class StageTests {
 	[Fact]
 	public void PauseShowsTheRunMutesAndResumesRetriesOrLeaves() {
 		var run = new HostRun(Play + "click 640 35; wait 0.2; gui; find ScoreText; wait 1; find ScoreText; click 290 580; click 450 580; prefs; find #1; click 1000 360; wait 1; find ScoreText; "
-			+ "find #2; key escape; wait 0.1; gui; click 1000 120; wait 0.3; find ScoreText; find #3; key escape; click 1000 600; wait 0.5; scene", Prefs());
+			+ "find #2; key escape; wait 0.1; gui; click 1000 120; wait 0.3; find ScoreText; find #3; key escape; click 1000 600; wait 0.5; scene; find AUDIOMANAGER", Prefs());
 		string[] p = Parts(run);
 		Assert.Contains("Box \"PAUSED\" [PauseTitle]", p[0]);
 		Assert.Contains("Box \"0\" [box] (487, 270, 320, 90)", p[0]);
@@ -173,7 +178,8 @@ public class StageTests {
 		Assert.True(Score(p[1]) > int.Parse(scores[0]) + 50);
 		Assert.Contains("Box \"PAUSED\" [PauseTitle]", p[2]);
 		Assert.True(Score(p[2]) < int.Parse(scores[0]));
-		Assert.EndsWith("StageSelect", p[3].Trim());
+		Assert.Contains("[MusicMutedButton]", p[2]);
+		Assert.EndsWith("StageSelect\nAUDIOMANAGER: not in the scene", p[3].Trim());
 	}
 
 	[Fact]

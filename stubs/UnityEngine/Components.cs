@@ -27,14 +27,16 @@ namespace UnityEngine {
 
 	public class Renderer : Component {
 		public bool enabled = true;
-		private Material _material = new Material();
-		public Material material { get { return _material; } set { _material = value; } }
-		public Material sharedMaterial { get { return _material; } set { _material = value; } }
-		internal override Component CloneComponent() {
-			var r = (Renderer)base.CloneComponent();
-			r._material = new Material { color = _material.color, mainTexture = _material.mainTexture, name = _material.name };
-			return r;
+		private Material _shared = new Material(), _own;
+		/// <summary>The renderer's own copy of its shared material, made on first use, as the engine does.</summary>
+		public Material material {
+			get {
+				if (_own == null) _own = new Material { color = _shared.color, mainTexture = _shared.mainTexture, name = _shared.name };
+				return _own;
+			}
+			set { _shared = _own = value; }
 		}
+		public Material sharedMaterial { get { return _own ?? _shared; } set { _shared = value; _own = null; } }
 	}
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
