@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
@@ -27,6 +28,11 @@ public sealed class HostRun {
 		}
 		Assert.DoesNotContain("Exception:", Output);
 	}
+
+	/// <summary>The output cut at each `find #N` marker (not in any scene): part i is what came before the (i+1)th marker.</summary>
+	public string[] Parts() { return Regex.Split(Output, "#\\d+: not in the scene"); }
+
+	public static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
 
 	/// <summary>The output after the last line that contains the marker (e.g. what the last `gui` printed).</summary>
 	public string After(string marker) {

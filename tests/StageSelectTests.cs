@@ -17,22 +17,17 @@ public class StageSelectTests {
 	const string Hidden = "Button \"\" [PlayButton] (427, 720, 427, 142)";
 	const string Shown = "Button \"\" [PlayButton] (427, 554, 427, 142)";
 
-	/// <summary>The output cut at each `find #` marker: part i is what came before the (i+1)th marker.</summary>
-	static string[] Parts(HostRun run) { return Regex.Split(run.Output, "#\\d: not in the scene"); }
-
-	static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
-
 	[Fact]
 	public void WorldsShowTheirDetailsAndAClickSelectsOne() {
 		var run = new HostRun(Enter + "; gui; find #1; click 928 288; wait 1; gui; prefs; find #2; find Main Camera; drag 900 150 500 150 0.5; find Main Camera",
 			Ready + "; int = ProgressGreen Hills = 700");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"GREEN HILLS\\n\\n\\n\\nTRAVELLED: \\n700/1000\\n\\nHIGHSCORE: \\n0\" [StageDetails]", p[0]);
-		Assert.Equal(1, Count(p[0], "[Star]"));
+		Assert.Equal(1, HostRun.Count(p[0], "[Star]"));
 		Assert.Contains(Shown, p[0]);
 		// Saloon is locked: its details are hidden, play goes away and the choice is not saved.
 		Assert.Contains("Box \"????\\n\\n\\n\\n\" [StageDetails]", p[1]);
-		Assert.Equal(2, Count(p[1], "[Star]"));
+		Assert.Equal(2, HostRun.Count(p[1], "[Star]"));
 		Assert.Contains(Hidden, p[1]);
 		Assert.Contains("SelectedStage = Green Hills", p[1]);
 		// The camera followed the click to Saloon, then a drag to the left panned it right.
@@ -45,10 +40,10 @@ public class StageSelectTests {
 		var run = new HostRun(Enter + "; click 135 625; wait 1; gui; find #1; click 227 170; wait 0.5; prefs; find VictorianChick(Clone); find #2; "
 			+ "click 362 170; wait 0.5; gui; find #3; click 1000 460; wait 1; prefs; find #4; click 733 300; wait 0.2; gui; find #5; click 135 625; wait 0.5; gui",
 			Ready + "; int = Coins = 25");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"RICHARD BRONSON\" [CharacterLabel]", p[0]);
 		Assert.DoesNotContain("[CharSelectArrow]", p[0]);
-		Assert.Equal(2, Count(p[0], "Button \"\" [button]"));
+		Assert.Equal(2, HostRun.Count(p[0], "Button \"\" [button]"));
 		Assert.Contains("SelectedCharacter = VictorianChick", p[1]);
 		Assert.Contains("UsedCharacterSelect = 1", p[1]);
 		Assert.Contains("VictorianChick(Clone): active=True", p[1]);
@@ -60,7 +55,7 @@ public class StageSelectTests {
 		Assert.Contains("UnlockedBear = 1", p[3]);
 		Assert.Contains("SelectedCharacter = Bear", p[3]);
 		// Page two holds no one until a secret character joins.
-		Assert.Equal(0, Count(p[4], "[LockedCharacter]"));
+		Assert.Equal(0, HostRun.Count(p[4], "[LockedCharacter]"));
 		Assert.Contains("[CharselectRight]", p[4]);
 		Assert.Contains(Details, p[5]);
 		Assert.Contains(Shown, p[5]);
@@ -79,7 +74,7 @@ public class StageSelectTests {
 	public void LeaderboardsShowOnlineAndOfflineOfferTheMenu() {
 		var run = new HostRun(Enter + "; click 1145 625; wait 0.5; find #1; click 1235 45; wait 6; click 209 585; wait 1; click 810 468; wait 1; click 640 585; wait 2; "
 			+ "click 1145 625; wait 0.5; gui; find #2; click 397 462; wait 0.5; gui; find #3; click 1145 625; wait 0.5; click 853 462; wait 0.5; scene", Ready);
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("GooglePlay: showing all leaderboards: GOOGLE_LEADERBOARD_ID_GREEN_HILLS: no score yet", p[0]);
 		Assert.Contains("GooglePlay: local player signed out", p[1]);
 		Assert.Contains("Box \"OFFLINE\\n\\nYOU MUST BE LOGGED IN TO USE LEADERBOARDS. RETURN TO MAIN MENU AND LOGIN?\" [Popup]", p[1]);
@@ -93,10 +88,10 @@ public class StageSelectTests {
 	[Fact]
 	public void RatingTheGameUnlocksHovertankForGood() {
 		var run = new HostRun(Enter + "; dialog RATED; wait 0.5; click 135 625; wait 1; gui; find #1; " + Again + "; prefs", Ready + "; int = AndroidPlayCount = 5");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("RateUs: dialog open", p[0]);
 		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.SelteRia.Hazumino", p[0]);
-		Assert.Equal(3, Count(p[0], "Button \"\" [button]"));
+		Assert.Equal(3, HostRun.Count(p[0], "Button \"\" [button]"));
 		Assert.DoesNotContain("RateUs: dialog open", p[1]);
 		Assert.Contains("UnlockedHovertank = 1", p[1]);
 		Assert.Contains("AndroidPlayCount = -1", p[1]);
@@ -107,7 +102,7 @@ public class StageSelectTests {
 		// Scores live in the Google Play stand-in for the run, so one comes from a run of Green Hills
 		// (no input: a block ends it), then the game over view's stage button.
 		var run = new HostRun(Enter + "; gui; click 352 288; wait 1; gui; find #1; click 928 288; wait 1; click 640 625; wait 30; click 995 592; wait 3; scene; gui", Ready);
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("GooglePlay: leaderboards loaded", p[0]);
 		Assert.Contains("Box \"GREEN HILLS\\n\\n\\n\\nTRAVELLED: \\n0/1000\\n\\nHIGHSCORE: \\n0\" [StageDetails]", p[0]);
 		Assert.DoesNotContain("LOADING...", p[0]);
@@ -153,7 +148,7 @@ public class StageSelectTests {
 	public void BuyingNeedsTheFullPrice() {
 		var run = new HostRun(Enter + "; click 135 625; wait 1; click 93 305; wait 0.5; click 1000 460; wait 1; prefs; find #1; "
 			+ "click 227 305; wait 0.5; click 1000 460; wait 1; gui; prefs", Ready + "; int = Coins = 20");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("UnlockedKnightChick = 1", p[0]);
 		Assert.Contains("Coins = 0", p[0]);
 		Assert.Contains("Coins = 0", p[1]);
@@ -175,11 +170,11 @@ public class StageSelectTests {
 	public void TheRatePopupComesBackAfterARemindAndStopsWhenDeclined() {
 		var run = new HostRun(Enter + "; dialog REMIND; prefs; find #1; " + Again + "; " + Again + "; " + Again + "; find #2; " + Again + "; dialog DECLINED; "
 			+ Again + "; prefs", Ready + "; int = AndroidPlayCount = 5");
-		string[] p = Parts(run);
-		Assert.Equal(1, Count(p[0], "RateUs: dialog open"));
+		string[] p = run.Parts();
+		Assert.Equal(1, HostRun.Count(p[0], "RateUs: dialog open"));
 		Assert.Contains("AndroidPlayCount = 2", p[0]);
-		Assert.Equal(0, Count(p[1], "RateUs: dialog open"));
-		Assert.Equal(1, Count(p[2], "RateUs: dialog open"));
+		Assert.Equal(0, HostRun.Count(p[1], "RateUs: dialog open"));
+		Assert.Equal(1, HostRun.Count(p[2], "RateUs: dialog open"));
 		Assert.Contains("RateUs: answered DECLINED", p[2]);
 		Assert.Contains("AndroidPlayCount = -1", p[2]);
 	}
@@ -192,6 +187,6 @@ public class StageSelectTests {
 		var shown = new HostRun(Enter + "; click 928 288; wait 1; find Main Camera; gui", Saved + "; int = UnlockedStageDas Dystopia = 1");
 		Assert.Contains("Main Camera: active=True position=(17.00, -1.00, 0.00)", shown.Output);
 		Assert.Contains("Box \"????\\n\\n\\n\\n\" [StageDetails]", shown.Output);
-		Assert.Equal(6, Count(shown.Output, "[Star]"));
+		Assert.Equal(6, HostRun.Count(shown.Output, "[Star]"));
 	}
 }

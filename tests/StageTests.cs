@@ -27,11 +27,6 @@ public class StageTests {
 			+ "; int = Unlocked" + character + " = 1" + (stage == "Secret World" ? "; int = UnlockedStageDas Dystopia = 1" : "");
 	}
 
-	/// <summary>The output cut at each `find #N` marker: part i is what came before the (i+1)th marker.</summary>
-	static string[] Parts(HostRun run) { return Regex.Split(run.Output, "#\\d+: not in the scene"); }
-
-	static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
-
 	/// <summary>The y of every block that `find` showed aimed at x 15.5, in order.</summary>
 	static float[] AimedY(string text) {
 		return Regex.Matches(text, "Block: active=True position=\\(15\\.50, (-?[\\d.]+),").Cast<Match>()
@@ -52,7 +47,7 @@ public class StageTests {
 	public void RunScoresScrollsOneBlockAtATimeAndFlashesLightning() {
 		var run = new HostRun(Play + "scene; find ScoreText; find Ground1; find Background1; find Lightning; " + Blocks + "find #1; wait 5; find ScoreText; find Ground1; find Background1; find Lightning; find IBlock",
 			Prefs("Das Dystopia"));
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Das Dystopia", run.Output);
 		Assert.Single(AimedY(p[0]));
 		Assert.True(Score(p[1]) > Score(p[0]) + 400);
@@ -79,7 +74,7 @@ public class StageTests {
 	public void TouchButtonsMoveRotateSlamAndJump() {
 		var run = new HostRun(Play + "gui; " + Blocks + "tap 1170 180; " + Blocks + "tap 1170 600; tap 1170 600; " + Blocks + "tap 1170 400; tap 900 400; wait 0.1; "
 			+ Blocks + "find #1; press 300 360 0.2; find PlayerCharacter", Prefs(control: "Button"));
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"\" [Slam] (747, 80, 320, 640)", p[0]);
 		Assert.Contains("Box \"\" [Up] (1067, 80, 213, 213)", p[0]);
 		Assert.Contains("Box \"\" [Rotate] (1067, 293, 213, 213)", p[0]);
@@ -93,7 +88,7 @@ public class StageTests {
 	public void GesturesDragTapSwipeAndJump() {
 		var run = new HostRun(Play + "gui; " + Blocks + "drag 900 400 900 250 0.3; " + Blocks + "drag 900 250 900 350 0.3; tap 900 400; " + Blocks
 			+ "drag 1000 400 800 400 0.06; wait 0.1; " + Blocks + "find #1; press 300 600 0.2; find PlayerCharacter", Prefs());
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.DoesNotContain("[Slam]", p[0]);
 		float[] y = AimedY(p[0]);
 		Assert.Equal(new[] { y[0], y[0] + 3, y[0] + 1 }, y);
@@ -104,7 +99,7 @@ public class StageTests {
 	public void JumpRisesHigherWhenHeldAndSpeedsTheWorldUntilLanding() {
 		var run = new HostRun(Play + "find Ground1; wait 0.1; find Ground1; key space; wait 0.1; find Ground1; wait 0.1; find Ground1; find PlayerCharacter; wait 0.5; "
 			+ "find #1; wait 0.5; find Ground1; wait 0.1; find Ground1; hold space 0.3; wait 0.1; find PlayerCharacter", Prefs());
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		float[][] before = Positions(p[0], "Ground1"), after = Positions(p[1], "Ground1");
 		float walk = before[0][0] - before[1][0], boosted = before[2][0] - before[3][0];
 		Assert.InRange(walk, 0.2f, 0.24f);
@@ -119,7 +114,7 @@ public class StageTests {
 	public void DeathByABlockSubmitsTheScoreExplodesTheBlocksAndShowsTheResults() {
 		var run = new HostRun(Play + "find StartingBlock2; " + Kill + "wait 0.7; gui; find #1; wait 1.5; find StartingBlock2; wait 2; gui; prefs",
 			Prefs() + "; int = Coins = 7");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("killed yourself", p[0]);
 		Assert.Matches("GooglePlay: score \\d+ submitted to GOOGLE_LEADERBOARD_ID_GREEN_HILLS", p[0]);
 		Assert.DoesNotContain("RUN OVER", p[0]);
@@ -133,13 +128,13 @@ public class StageTests {
 	public void GameOverViewCountsDownAndOffersRankingSharingRetryAndStageSelect() {
 		var run = new HostRun(Play + "wait 10.5; gui; find #1; key space; wait 0.1; gui; find #2; click 1000 120; click 45 450; click 45 600; wait 1; gui; find #3; "
 			+ "click 640 380; wait 0.1; click 1000 360; wait 0.1; find ScoreText; wait 10; click 1000 600; wait 0.5; scene", Prefs());
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"580\" [box] (487, 180, 320, 90)", p[0]);
 		Assert.Contains("Box \"NEW HIGHSCORE\" [ScoreLabel]", p[0]);
 		Assert.Contains("Box \"TOTAL\" [ScoreLabel]", p[0]);
 		Assert.DoesNotContain("Box \"420\" [box] (487, 270, 320, 90)", p[0]);
 		Assert.Contains("Box \"420\" [box] (487, 270, 320, 90)", p[1]);
-		Assert.Equal(11, Count(p[1], "[BridgePiece]"));
+		Assert.Equal(11, HostRun.Count(p[1], "[BridgePiece]"));
 		Assert.Contains("GooglePlay: showing leaderboard GOOGLE_LEADERBOARD_ID_GREEN_HILLS: 1. Player 580", p[2]);
 		Assert.Contains("Facebook: feed post: I just scored 580 on Green Hills in Hazumino!", p[2]);
 		Assert.Contains("Twitter: posted \"I just scored 580 on Green Hills in #Hazumino!\"", p[2]);
@@ -152,7 +147,7 @@ public class StageTests {
 	public void ReachingTheDistanceUnlocksTheNextWorldWithCoinsAndGoLoadsIt() {
 		var run = new HostRun(Play + "wait 13; gui; prefs; find #1; click 496 740; click 496 664; click 1000 360; wait 1; scene",
 			Prefs() + "; int = ProgressGreen Hills = 950; int = Coins = 5");
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"NEW WORLD UNLOCKED\" [Subtitle]", p[0]);
 		Assert.Contains("Box \"SALOON\" [box]", p[0]);
 		Assert.Contains("Box \"+10\" [CoinsUnlock]", p[0]);
@@ -167,7 +162,7 @@ public class StageTests {
 	public void PauseShowsTheRunMutesAndResumesRetriesOrLeaves() {
 		var run = new HostRun(Play + "click 640 35; wait 0.2; gui; find ScoreText; wait 1; find ScoreText; click 290 580; click 450 580; prefs; find #1; click 1000 360; wait 1; find ScoreText; "
 			+ "find #2; key escape; wait 0.1; gui; click 1000 120; wait 0.3; find ScoreText; find #3; key escape; click 1000 600; wait 0.5; scene; find AUDIOMANAGER", Prefs());
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		Assert.Contains("Box \"PAUSED\" [PauseTitle]", p[0]);
 		Assert.Contains("Box \"0\" [box] (487, 270, 320, 90)", p[0]);
 		Assert.Contains("Box \"1000\" [box] (487, 360, 320, 90)", p[0]);
@@ -186,7 +181,7 @@ public class StageTests {
 	public void OnlineTheBestScoreIsToldAndPassingItShowsTheNewHighscoreText() {
 		var run = new HostRun(Play + Kill + "wait 5; click 1000 360; find #1; wait 2.5; gui; find HighscoreText; wait 0.5; find HighscoreText; wait 0.5; find HighscoreText; wait 0.5; find HighscoreText",
 			Prefs().Replace("int = FirstLoginAttempt = 1; ", ""));
-		string[] p = Parts(run);
+		string[] p = run.Parts();
 		string score = Regex.Match(p[0], "score (\\d+) submitted").Groups[1].Value;
 		Assert.Contains("Box \"YOU HAVE THE HIGHSCORE OF " + score + "\" [Guide]", p[1]);
 		Assert.Contains(Positions(p[1], "HighscoreText"), q => q[0] > -10 && q[0] < 40);
@@ -195,8 +190,8 @@ public class StageTests {
 	[Fact]
 	public void AnAchievementIsReportedOncePerDevice() {
 		var run = new HostRun(Play + Kill + "wait 5; click 1000 360; wait 1; " + Kill + "wait 1; prefs", Prefs());
-		Assert.Equal(2, Count(run.Output, "killed yourself"));
-		Assert.Equal(1, Count(run.Output, "GooglePlay: achievement unlocked: achievement_whoops"));
+		Assert.Equal(2, HostRun.Count(run.Output, "killed yourself"));
+		Assert.Equal(1, HostRun.Count(run.Output, "GooglePlay: achievement unlocked: achievement_whoops"));
 		Assert.Contains("achievement_whoops = 1", run.Output);
 	}
 
@@ -220,7 +215,7 @@ public class StageTests {
 		var run = new HostRun(Play + "wait 2; find ScoreText; find HighscoreText; key return; wait 0.1; find ScoreText; key h; wait 0.2; find HighscoreText", Prefs());
 		float[][] text = Positions(run.Output, "HighscoreText");
 		Assert.True(Score(run.Output) < 20);
-		Assert.Equal(2, Count(run.Output, "spawn 5"));
+		Assert.Equal(2, HostRun.Count(run.Output, "spawn 5"));
 		Assert.Equal(-50f, text[0][0]);
 		Assert.InRange(text[1][0], -10f, 40f);
 	}
@@ -230,7 +225,7 @@ public class StageTests {
 	[Fact]
 	public void ProgressUnlocksDasDystopiasSecretButSecretWorldUnlocksNothing() {
 		var dystopia = new HostRun(Play + "wait 13; gui; prefs; find #1; click 1250 30; wait 0.1; gui", Prefs("Das Dystopia") + "; int = ProgressDas Dystopia = 4990");
-		string[] p = Parts(dystopia);
+		string[] p = dystopia.Parts();
 		Assert.Contains("Box \"SECRET WORLD\" [box]", p[0]);
 		Assert.Contains("GooglePlay: achievement unlocked: achievement_secretworld", p[0]);
 		Assert.Contains("UnlockedFinalStageEarly = 1", p[0]);
@@ -256,8 +251,8 @@ public class StageTests {
 		int pieces = 20 * (200 + score) / 1000;
 		Assert.Contains(left, counted.Output);
 		Assert.Contains(left, skipped.Output);
-		Assert.Equal(pieces, Count(counted.After("[PauseTitle]"), "[BridgePiece]"));
-		Assert.Equal(pieces, Count(skipped.After("[PauseTitle]"), "[BridgePiece]"));
+		Assert.Equal(pieces, HostRun.Count(counted.After("[PauseTitle]"), "[BridgePiece]"));
+		Assert.Equal(pieces, HostRun.Count(skipped.After("[PauseTitle]"), "[BridgePiece]"));
 	}
 
 	[Fact]
