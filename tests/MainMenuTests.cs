@@ -26,17 +26,17 @@ public class MainMenuTests {
 
 	[Fact]
 	public void AKeySkipsTheIntroOnlyOnceItWasSeen() {
-		var skipped = new HostRun("wait 0.5; key space; wait 0.1; gui", Played);
-		Assert.Contains("Button \"PLAY\" [PlayButton] (427, 514, 427, 142)", skipped.Output);
-		var firstRun = new HostRun("wait 0.5; key space; wait 0.1; gui");
+		// The first run watches the intro and quits with the back key, which saves SeenIntroOnce for the next start.
+		var firstRun = new HostRun("wait 0.5; key space; wait 0.1; gui; wait 6; key escape");
 		Assert.DoesNotContain("Button \"PLAY\" [PlayButton] (427, 514, 427, 142)", firstRun.Output);
+		var skipped = new HostRun("wait 0.5; key space; wait 0.1; gui", prefsFile: firstRun.PrefsFile);
+		Assert.Contains("Button \"PLAY\" [PlayButton] (427, 514, 427, 142)", skipped.Output);
 	}
 
 	[Fact]
 	public void SettingsAreSavedByTheCloseButton() {
 		var run = new HostRun("wait 6; click 1000 580; wait 0.5; click 400 330; click 400 540; wait 0.1; gui");
 		Assert.Contains("Button \"FADE\\nBUTTONS: \\nOFF\" [FadeButton]", run.Output);
-		Assert.False(File.Exists(run.PrefsFile));
 		var closed = new HostRun("wait 6; click 1000 580; wait 0.5; click 400 330; click 570 540; click 700 540; click 1040 60; wait 0.1; gui", Played);
 		string saved = File.ReadAllText(closed.PrefsFile);
 		Assert.Contains("ControlStyle\tButton", saved);

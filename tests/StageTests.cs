@@ -154,6 +154,7 @@ public class StageTests {
 		Assert.Contains("ProgressGreen Hills = 1530", p[0]);
 		Assert.Contains("UnlockedStageSaloon = 1", p[0]);
 		Assert.Contains("Coins = 15", p[0]);
+		Assert.Contains("int\tCoins\t15", File.ReadAllText(run.PrefsFile));
 		Assert.Contains("Facebook: feed post: I just unlocked Saloon in Hazumino!", p[1]);
 		Assert.EndsWith("Saloon", p[1].Trim());
 	}

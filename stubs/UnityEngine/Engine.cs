@@ -159,9 +159,10 @@ namespace UnityEngine {
 			Console.WriteLine(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
 		}
 
-		/// <summary>Sends OnApplicationQuit to every live script.</summary>
+		/// <summary>Sends OnApplicationQuit to every live script, then saves the prefs, as the engine does on quit.</summary>
 		public static void Quit() {
 			foreach (var mb in AllComponents().OfType<MonoBehaviour>().Where(m => m._awoken).ToList()) Send(mb, "OnApplicationQuit");
+			PlayerPrefs.Save();
 			QuitRequested = true;
 		}
 	}

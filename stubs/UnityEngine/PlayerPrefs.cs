@@ -1,4 +1,4 @@
-// Stand-in for the engine's PlayerPrefs: kept in memory, written by Save to the file the host names.
+// Stand-in for the engine's PlayerPrefs: kept in memory, written by Save (and on quit) to the file the host names.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
