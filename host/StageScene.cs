@@ -30,10 +30,10 @@ public static partial class Scenes {
 		Material blocksMat = Material("blocks");
 		Material failLineMat = Material("failLine");
 
+		// The player first: its FixedUpdate checks the ground before the touch inputs ask for a jump.
+		StagePlayer();
 		var camera = MainCamera(0, 0, -30);
 		var skybox = Add<Camera>(Obj("SkyboxCam", 0, 0, -40));
-
-		StagePlayer();
 		var touch = Add<TouchInput>(camera.gameObject);
 		touch.touchSkin = new GUISkin();
 		touch.enabled = false;

@@ -95,6 +95,16 @@ public class StageTests {
 		Assert.True(Positions(p[1], "PlayerCharacter")[0][1] > 0);
 	}
 
+	/// <summary>A touch held 12 frames (Began, 10 held, Ended) takes off once and rises as high as space held 12 frames.</summary>
+	[Theory]
+	[InlineData("Button", 360)]
+	[InlineData("Gestures", 600)]
+	public void ATouchJumpRisesAsHighAsASpaceJumpHeldAsLong(string control, int y) {
+		var run = new HostRun(Play + "press 300 " + y + " 0.2; wait 0.3; find PlayerCharacter; wait 1.2; hold space 0.24; wait 0.3; find PlayerCharacter", Prefs(control: control));
+		float[][] peaks = Positions(run.Output, "PlayerCharacter");
+		Assert.Equal(peaks[1][1], peaks[0][1], 0.3f);
+	}
+
 	[Fact]
 	public void JumpRisesHigherWhenHeldAndSpeedsTheWorldUntilLanding() {
 		var run = new HostRun(Play + "find Ground1; wait 0.1; find Ground1; key space; wait 0.1; find Ground1; wait 0.1; find Ground1; find PlayerCharacter; wait 0.5; "
