@@ -23,10 +23,19 @@ public static class Host {
 		return new Touch { position = p, deltaPosition = delta, phase = phase };
 	}
 
-	/// <summary>Runs one command line; unknown commands say so.</summary>
+	/// <summary>Runs one command line; unknown commands and those missing a word or a number say so.</summary>
 	public static void Execute(string line) {
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0) return;
+		try {
+			Run(w);
+		} catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException) {
+			Console.WriteLine("bad command: " + line);
+		}
+	}
+
+	/// <summary>Every number and word is read before the command's first frame runs.</summary>
+	static void Run(string[] w) {
 		Func<int, float> f = i => float.Parse(w[i], CultureInfo.InvariantCulture);
 		switch (w[0]) {
 			case "wait":
@@ -44,8 +53,9 @@ public static class Host {
 				Engine.Frame();
 				break;
 			case "hold":
+				float seconds = f(2);
 				Input.PressKey(w[1]);
-				Frames(f(2));
+				Frames(seconds);
 				Input.ReleaseKey(w[1]);
 				Engine.Frame();
 				break;

@@ -25,7 +25,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection> {
 
 /// <summary>
 /// Leaderboards and achievements. Every id asked for is a board; the only entry on a board is the
-/// local player's best score, once one was submitted. Loads answer at once.
+/// local player's best score, once one was submitted signed in. Loads answer at once.
 /// </summary>
 public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 	internal const string LocalPlayerId = "local_player";
@@ -37,6 +37,10 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager> {
 		GPLeaderBoard board = GetLeaderBoard(leaderboardId);
 		if (board == null) {
 			Debug.Log("GooglePlay: score " + score + " submitted with no leaderboard id, ignored");
+			return;
+		}
+		if (GooglePlayConnection.state != GPConnectionState.STATE_CONNECTED) {
+			Debug.Log("GooglePlay: score " + score + " refused, the player is signed out");
 			return;
 		}
 		board.Submit(score);

@@ -88,7 +88,10 @@ namespace UnityEngine {
 		public static bool Button(Rect position, string text) { return Clicked(Record("Button", position, text, skin.button)); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Clicked(Record("Button", position, text, style)); }
 
+		/// <summary>The position comes back kept within the content: 0 to the content size less the visible size.</summary>
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) {
+			scrollPosition.x = Mathf.Clamp(scrollPosition.x, 0, Mathf.Max(0, viewRect.width - position.width));
+			scrollPosition.y = Mathf.Clamp(scrollPosition.y, 0, Mathf.Max(0, viewRect.height - position.height));
 			Vector2 outer = _scroll.Count > 0 ? _scroll.Peek() : Vector2.zero;
 			_scroll.Push(new Vector2(outer.x + position.x - scrollPosition.x, outer.y + position.y - scrollPosition.y));
 			return scrollPosition;
