@@ -117,7 +117,15 @@ public static class Host {
 			Vector3 s = Camera.main.WorldToScreenPoint(p);
 			line += string.Format(" screen=({0:F0}, {1:F0})", s.x, Screen.height - s.y);
 		}
-		if (go.renderer != null) line += " color=" + go.renderer.sharedMaterial.color;
+		Renderer renderer = go.renderer;
+		if (renderer != null) {
+			line += " color=" + renderer.sharedMaterial.color + " renderer=" + renderer.enabled;
+			if (renderer.sharedMaterial.mainTexture != null) line += " texture=" + renderer.sharedMaterial.mainTexture.name;
+		}
+		var light = go.GetComponent<Light>();
+		if (light != null) line += " light=" + light.color;
+		var animator = go.GetComponent<Animator>();
+		if (animator != null) line += (animator.state == null ? "" : " state=" + animator.state) + string.Concat(animator.Parameters.Select(p => string.Format(CultureInfo.InvariantCulture, " {0}={1:0.##}", p.Key, p.Value)));
 		var text = go.GetComponent<GUIText>();
 		if (text != null) line += " text=\"" + text.text + "\"";
 		var mesh = go.GetComponent<TextMesh>();

@@ -79,7 +79,7 @@ public static partial class Scenes {
 		wipe.mainMenu = mainMenu;
 		wipe.bars = new GameObject[6];
 		for (int i = 0; i < wipe.bars.Length; i++) {
-			wipe.bars[i] = Obj("Bar" + i, barX, i * 0.2f, 0, go);
+			wipe.bars[i] = Obj(name + " Bar" + i, barX, i * 0.2f, 0, go);
 			Add<MeshRenderer>(wipe.bars[i]);
 		}
 		return wipe;

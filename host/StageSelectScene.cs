@@ -55,7 +55,7 @@ public static partial class Scenes {
 			world.myBridge = Add<StageSelectBridge>(bridge);
 			world.myBridge.tiles = new GameObject[5];
 			for (int t = 0; t < 5; t++) {
-				world.myBridge.tiles[t] = Obj("Tile" + t, x + 1.4f + 0.3f * t, 0, 0, bridge);
+				world.myBridge.tiles[t] = Obj(bridge.name + " Tile" + t, x + 1.4f + 0.3f * t, 0, 0, bridge);
 				Add<SpriteRenderer>(world.myBridge.tiles[t]).enabled = false;
 			}
 		}

@@ -60,8 +60,11 @@ public class StageTests {
 
 	[Fact]
 	public void KeysMoveSlamAndRotateTheBlock() {
-		var run = new HostRun(Play + Blocks + "key up; key up; " + Blocks + "key down; key down; key down; key right; " + Blocks + "key left; wait 0.1; " + Blocks, Prefs());
+		var run = new HostRun(Play + Blocks + "key up; key up; " + Blocks + "key down; key down; key down; key right; " + Blocks + "find #1; " + Keys("down", 14) + "key left; wait 0.1; " + Blocks, Prefs());
 		float[] y = AimedY(run.Output);
+		// Fourteen more steps down pass the bottom row: the invalid sound, and only then.
+		Assert.DoesNotContain("sound: invalid", run.Parts()[0]);
+		Assert.Contains("sound: invalid", run.Parts()[1]);
 		Assert.Equal(3, y.Length);
 		Assert.Equal(y[0] + 2, y[1]);
 		Assert.Equal(y[0] - 1, y[2]);
@@ -73,8 +76,12 @@ public class StageTests {
 	[Fact]
 	public void TouchButtonsMoveRotateSlamAndJump() {
 		var run = new HostRun(Play + "gui; " + Blocks + "tap 1170 180; " + Blocks + "tap 1170 600; tap 1170 600; " + Blocks + "tap 1170 400; tap 900 400; wait 0.1; "
-			+ Blocks + "find #1; press 300 360 0.2; find PlayerCharacter", Prefs(control: "Button"));
+			+ Blocks + "find #1; press 300 360 0.2; find PlayerCharacter; wait 0.5; gui; wait 3; gui", Prefs(control: "Button"));
 		string[] p = run.Parts();
+		// The buttons fade in from the run's start, then out again (always show is off).
+		const string down = "Box \"\" [Down] (1067, 507, 213, 213)";
+		Assert.Contains(down + " alpha=0.0", p[0]);
+		Assert.Equal(new[] { down, down + " alpha=0.00" }, p[1].Split('\n').Where(l => l.StartsWith(down)));
 		Assert.Contains("Box \"\" [Slam] (747, 80, 320, 640)", p[0]);
 		Assert.Contains("Box \"\" [Up] (1067, 80, 213, 213)", p[0]);
 		Assert.Contains("Box \"\" [Rotate] (1067, 293, 213, 213)", p[0]);
@@ -208,9 +215,14 @@ public class StageTests {
 
 	[Fact]
 	public void UnityChanSpeaksWithItsAchievementAndShowsFaceButtons() {
-		var run = new HostRun(Play + "wait 1; key space; wait 0.2; gui; click 100 10; click 100 32; wait 0.2", Prefs(character: "UnityChan"));
+		var run = new HostRun(Play + "wait 1; key space; wait 0.2; gui; click 100 10; find Model; click 100 32; press 1000 300 0.2; find Model", Prefs(character: "UnityChan"));
 		Assert.Contains("GooglePlay: achievement unlocked: achievement_unitychan", run.Output);
+		Assert.Contains("sound: start run", run.Output);
+		Assert.Matches("sound: jump [123]", run.Output);
 		Assert.Contains("play jump", run.Output);
+		// Smile, then angry with the face layer up while the touch is held.
+		Assert.Matches("Model: .* state=smile ", run.Output);
+		Assert.Matches("Model: .* state=angry .*layer1=0.9", run.Output);
 		Assert.Contains("Button \"smile\" [button] (0, 0, 200, 20)", run.Output);
 		Assert.Contains("Button \"angry\" [button] (0, 22, 200, 20)", run.Output);
 	}

@@ -11,17 +11,26 @@ public enum LeanTweenType {
 	easeOutElastic
 }
 
-/// <summary>The rectangle a GUI element is drawn in (GUI coordinates), with an alpha that tweens can fade.</summary>
+/// <summary>
+/// The rectangle a GUI element is drawn in (GUI coordinates), with an alpha that tweens can fade.
+/// Once a tween has set the alpha, reading the rect (where the element is drawn) applies it to GUI.color.
+/// </summary>
 public class LTRect {
 	private Rect _rect;
 	public float alpha = 1f;
+	internal bool alphaTweened;
 
 	public LTRect(float x, float y, float width, float height) {
 		_rect = new Rect(x, y, width, height);
 	}
 
 	public Rect rect {
-		get { return _rect; }
+		get {
+			if (alphaTweened) {
+				GUI.color = new Color(GUI.color.r, GUI.color.g, GUI.color.b, alpha);
+			}
+			return _rect;
+		}
 		set { _rect = value; }
 	}
 
@@ -140,7 +149,7 @@ public class LTDescr {
 			switch (_kind) {
 				case Kind.Move: r.x = v.x; r.y = v.y; break;
 				case Kind.Scale: r.width = v.x; r.height = v.y; break;
-				default: _rect.alpha = v.x; return;
+				default: _rect.alpha = v.x; _rect.alphaTweened = true; return;
 			}
 			_rect.rect = r;
 			return;

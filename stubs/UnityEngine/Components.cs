@@ -1,4 +1,4 @@
-// Stand-in for the engine's rendering, audio, animation and camera components: they keep the state set on them.
+// Stand-in for the engine's rendering, audio, animation and camera components: they keep the state set on them; played sounds print their clip.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -65,11 +65,11 @@ namespace UnityEngine {
 		public float volume = 1f;
 		public bool loop;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		/// <summary>Each sound played prints a line naming its clip.</summary>
+		public void Play() { isPlaying = true; Heard(clip); }
 		public void Stop() { isPlaying = false; }
-		/// <summary>The last clip played over the source's own (kept so a run can tell what was heard).</summary>
-		public AudioClip lastOneShot { get; private set; }
-		public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip) { Heard(clip); }
+		private static void Heard(AudioClip clip) { if (clip != null) Debug.Log("sound: " + clip.name); }
 	}
 	public static class AudioListener {
 		public static float volume = 1f;
@@ -78,6 +78,8 @@ namespace UnityEngine {
 	public class Animator : Behaviour {
 		private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
 		public string state { get; private set; }
+		/// <summary>For the host: the parameters and layer weights (layerN) set so far.</summary>
+		public IEnumerable<KeyValuePair<string, object>> Parameters { get { return _parameters; } }
 		public void SetBool(string name, bool value) { _parameters[name] = value; }
 		public void SetFloat(string name, float value) { _parameters[name] = value; }
 		public void SetLayerWeight(int layer, float weight) { _parameters["layer" + layer] = weight; }

@@ -39,12 +39,13 @@ namespace UnityEngine {
 		public GUIStyle label { get { return GetStyle("label"); } }
 	}
 
-	/// <summary>One thing OnGUI drew: its kind, text, style name and rect on the screen.</summary>
+	/// <summary>One thing OnGUI drew: its kind, text, style name, rect on the screen and GUI.color's alpha (shown below 1).</summary>
 	public class GUIDraw {
 		public string kind, text, style;
 		public Rect rect;
+		public float alpha;
 		public override string ToString() {
-			return string.Format("{0} \"{1}\" [{2}] {3}", kind, (text ?? "").Replace("\n", "\\n"), style, rect);
+			return string.Format("{0} \"{1}\" [{2}] {3}", kind, (text ?? "").Replace("\n", "\\n"), style, rect) + (alpha < 1 ? string.Format(" alpha={0:F2}", alpha) : "");
 		}
 	}
 
@@ -69,7 +70,7 @@ namespace UnityEngine {
 		private static Rect Record(string kind, Rect r, string text, GUIStyle style) {
 			Vector2 offset = _scroll.Count > 0 ? _scroll.Peek() : Vector2.zero;
 			var screen = new Rect(r.x + offset.x, r.y + offset.y, r.width, r.height);
-			_drawing.Add(new GUIDraw { kind = kind, text = text, style = style == null ? "" : style.name, rect = screen });
+			_drawing.Add(new GUIDraw { kind = kind, text = text, style = style == null ? "" : style.name, rect = screen, alpha = color.a });
 			return screen;
 		}
 		private static bool Clicked(Rect screen) {
