@@ -79,9 +79,9 @@ public class StageTests {
 			+ Blocks + "find #1; press 300 360 0.2; find PlayerCharacter; wait 0.5; gui; wait 3; gui", Prefs(control: "Button"));
 		string[] p = run.Parts();
 		// The buttons fade in from the run's start, then out again (always show is off).
-		const string down = "Box \"\" [Down] (1067, 507, 213, 213)";
-		Assert.Contains(down + " alpha=0.0", p[0]);
-		Assert.Equal(new[] { down, down + " alpha=0.00" }, p[1].Split('\n').Where(l => l.StartsWith(down)));
+		const string Down = "Box \"\" [Down] (1067, 507, 213, 213)";
+		Assert.Contains(Down + " alpha=0.0", p[0]);
+		Assert.Equal(new[] { Down, Down + " alpha=0.00" }, p[1].Split('\n').Where(l => l.StartsWith(Down)));
 		Assert.Contains("Box \"\" [Slam] (747, 80, 320, 640)", p[0]);
 		Assert.Contains("Box \"\" [Up] (1067, 80, 213, 213)", p[0]);
 		Assert.Contains("Box \"\" [Rotate] (1067, 293, 213, 213)", p[0]);
@@ -222,7 +222,7 @@ public class StageTests {
 		Assert.Contains("play jump", run.Output);
 		// Smile, then angry with the face layer up while the touch is held.
 		Assert.Matches("Model: .* state=smile ", run.Output);
-		Assert.Matches("Model: .* state=angry .*layer1=0.9", run.Output);
+		Assert.Matches("Model: .* state=angry .*layer1=0\\.9", run.Output);
 		Assert.Contains("Button \"smile\" [button] (0, 0, 200, 20)", run.Output);
 		Assert.Contains("Button \"angry\" [button] (0, 22, 200, 20)", run.Output);
 	}
