@@ -316,15 +316,17 @@ public class BlockManager : MonoBehaviour {
 		// Eases the speed back toward the backup after a jump boost: each frame closes ten times
 		// deltaTime of the gap, so at 60 fps about a sixth of the remaining difference. Velocities
 		// are negative, so the backup is the larger value and the loop ends once the speed has
-		// risen to it.
+		// risen to within 0.01 of it, where it snaps, since the shrinking steps would stall a few
+		// float steps short. The blocks, coins and scenery follow each step.
 		if (speedDecreasing) {
-			if (globalVelocity < _backupGlobalVelocity) {
+			if (globalVelocity < _backupGlobalVelocity - 0.01f) {
 				globalVelocity += (_backupGlobalVelocity - globalVelocity) * 10 * Time.deltaTime;
 			} else {
 				speedDecreasing = false;
 				_jumpBoosting = false;
 				globalVelocity = _backupGlobalVelocity;
 			}
+			UpdateBlockVelocities();
 		}
 		
 		// Each time the score passes the threshold the speed grows by scoreIncreaseSpeed and the

@@ -337,6 +337,8 @@ public class GUIManager : MonoBehaviour {
                 }
 
                 yield return new WaitForSeconds(tickTime);
+                // SkipTicking has already set the end state.
+                if (!_isTicking) yield break;
             }
             _isTicking = false;
             _tickingDistance = distToReach;
@@ -357,8 +359,8 @@ public class GUIManager : MonoBehaviour {
 
     /// <summary>
     /// Jumps straight to the end state. The bridge here counts progress plus this run's score,
-    /// capped at 20. Unlike the end of TickDistance, this opens the unlock view whenever the target
-    /// is 0, without reading unlockedNewWorld.
+    /// capped at 20. As at the end of TickDistance, the unlock view opens only for a target of 0
+    /// with a newly unlocked world.
     /// </summary>
     void SkipTicking() {
         _isTicking = false;
@@ -370,7 +372,7 @@ public class GUIManager : MonoBehaviour {
         BlockManager.Instance.audio.Stop();
         gameOverSkin.GetStyle("PointEffect").normal.background = null;
 
-        if (distToReach == 0)
+        if (distToReach == 0 && BlockManager.Instance.unlockedNewWorld)
         {
             numBridgePieces = 20;
             ShowNewWorldScreen(true);

@@ -135,11 +135,6 @@ public class GestureInput : MonoBehaviour {
 						fingerStartPos = touch.position;
 					}
 					break;
-				case TouchPhase.Began:
-					_startPos = touch.position;
-					_hasMoved = false;
-					isSwipe = true;
-					break;
 				// Holding still cancels the swipe and re-anchors.
 				case TouchPhase.Stationary:
 					isSwipe = false;
@@ -172,6 +167,14 @@ public class GestureInput : MonoBehaviour {
 					
 					_startPos = touch.position;
 					_hasMoved = false;
+					break;
+				// A touch starts here, as it lasts one frame, in which no fixed step may run.
+				case TouchPhase.Began:
+					_startPos = touch.position;
+					_hasMoved = false;
+					isSwipe = true;
+					fingerStartTime = Time.time;
+					fingerStartPos = touch.position;
 					break;
 				default:
 					break;

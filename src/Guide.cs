@@ -61,6 +61,11 @@ public class Guide : MonoBehaviour {
 			if(priority){
 				// Stopping by name works only because AddText is always started by name.
 				StopCoroutine("AddText");
+				// Turns the queue until the new text is its head, so the cut-off one is shown
+				// again after it.
+				for(int i = 1; i < _textQueue.Count; i++){
+					_textQueue.Enqueue(_textQueue.Dequeue());
+				}
 				_text = text;
 			} else {
 				_text = (string)_textQueue.Peek();

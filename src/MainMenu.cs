@@ -179,6 +179,9 @@ public class MainMenu : MonoBehaviour {
 			}
 			else {
 				_state = MainState.Title;
+				// As the info close button does, so the next opening starts on news.
+				_showInfoLinks = false;
+				_infoScrollFactor = 1;
 			}
 		}
 		
@@ -709,7 +712,9 @@ public class MainMenu : MonoBehaviour {
 			Application.OpenURL("http://www.brightforge.example");
 			Clicker.Instance.Click();
 			_showInfoLinks = false;
+			_infoScrollFactor = 1;
 			_showCredits = false;
+			customiseSkin.GetStyle("InfoText").alignment = TextAnchor.UpperLeft;
 			_infoText = _infoLatestNews;
 		}
 	}

@@ -22,6 +22,7 @@ public class PlayerCharacter : MonoBehaviour {
 	private float _jumpHoldTimer;
 
 	public GameObject coinPickupText;
+	private Coroutine _coinTextRoutine;
 
 	public AudioClip jumpClip;
 	public AudioClip groundedClip;
@@ -203,8 +204,8 @@ public class PlayerCharacter : MonoBehaviour {
 
 			Vector3 textPos = this.transform.position + 2 * Vector3.up;
 			coinPickupText.transform.position = textPos;
-			StopCoroutine("ShowText");
-			StartCoroutine(coinPickupText.GetComponent<CoinPickupText>().ShowText(val));
+			if (_coinTextRoutine != null) StopCoroutine(_coinTextRoutine);
+			_coinTextRoutine = StartCoroutine(coinPickupText.GetComponent<CoinPickupText>().ShowText(val));
 			
 
 		} else if (col.gameObject.tag == "Hazard") {

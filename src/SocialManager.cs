@@ -127,8 +127,9 @@ public class SocialManager : MonoBehaviour
 			foreach(StageSelectWorld world in _worldsForAndroid){
 				if(world.worldName != "Tutorial"){
 					if(GooglePlayManager.instance.GetLeaderBoard(world.googleLeaderboardID) != null){
-						int highscore = GooglePlayManager.instance.GetLeaderBoard(world.googleLeaderboardID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL).score;
-						// A negative score from the service is stored and shown as 0.
+						GPScore playerScore = GooglePlayManager.instance.GetLeaderBoard(world.googleLeaderboardID).GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+						// No score yet, or a negative one from the service, is stored and shown as 0.
+						int highscore = playerScore == null ? 0 : playerScore.score;
 						if(highscore < 0){
 							highscore = 0;
 						}

@@ -255,7 +255,7 @@ public class StageSelect : MonoBehaviour {
 		}
 	}
 		
-	void FixedUpdate() {
+	void Update() {
 		
 		if(!_started) return;
 		
@@ -523,7 +523,7 @@ public class StageSelect : MonoBehaviour {
 	}
 	
 	IEnumerator StartGame() {
-		// The state is set first so OnGUI stops drawing and FixedUpdate ignores input during the
+		// The state is set first so OnGUI stops drawing and Update ignores input during the
 		// 0.65 s outro. This also prevents a second StartGame.
 		_state = StageState.LoadStage;
 		spawner.CharacterRunOff();

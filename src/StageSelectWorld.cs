@@ -161,10 +161,11 @@ public class StageSelectWorld : MonoBehaviour {
 	}
 
 	public void DeselectWorld() {
+		LeanTween.scale(this.gameObject, new Vector3(1.0f, 1.0f, 1.0f), 0.25f).setEase(LeanTweenType.easeOutQuad);
+		// Secret worlds have no arrow.
 		if (secret) {
 			return;
 		} else {
-			LeanTween.scale(this.gameObject, new Vector3(1.0f, 1.0f, 1.0f), 0.25f).setEase(LeanTweenType.easeOutQuad);
 			myArrow.enabled = false;
 		}		
 	}

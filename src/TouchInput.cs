@@ -64,7 +64,8 @@ public class TouchInput : MonoBehaviour
 		
 		SetTouchGUI();
 		
-		touchGUIOn = true;
+		// On unless ToggleTouchGUI stored it off.
+		touchGUIOn = PlayerPrefs.GetInt("TouchGUIOn", 1) == 1;
 		if(PlayerPrefs.GetInt("TouchGUIAlwaysShowButtons") == 1)
 			alwaysShowButtons = true;
 		else

@@ -201,9 +201,9 @@ public class TutorialBlockManager : MonoBehaviour {
 
 
         if (speedDecreasing) {
-            if (globalVelocity < _backupGlobalVelocity) {
+            if (globalVelocity < _backupGlobalVelocity - 0.01f) {
                 // Eases back toward the cruising speed, closing the gap at 10 times its size per
-                // second, then snaps to it once reached.
+                // second, then snaps to it once within 0.01, short of which the steps would stall.
                 globalVelocity += (_backupGlobalVelocity - globalVelocity) * 10 * Time.deltaTime;
             }
             else {
@@ -211,6 +211,7 @@ public class TutorialBlockManager : MonoBehaviour {
                 _jumpBoosting = false;
                 globalVelocity = _backupGlobalVelocity;
             }
+            UpdateBlockVelocities();
         }
 
         // Both current and backup speeds change so a later boost or ease-back returns to the new,

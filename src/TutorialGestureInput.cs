@@ -132,12 +132,6 @@ public class TutorialGestureInput : MonoBehaviour {
 
                     break;
 
-                case TouchPhase.Began:
-                    _startPos = block.position;
-                    _hasMoved = false;
-                    isSwipe = true;
-                    break;
-
                 case TouchPhase.Canceled:
                     isSwipe = false;
                     _hasMoved = false;
@@ -148,8 +142,8 @@ public class TutorialGestureInput : MonoBehaviour {
     }
 
     /// <summary>
-    /// Taps are handled on touch end in LateUpdate, so the lift is still seen when FixedUpdate does
-    /// not run that frame.
+    /// Touch starts, and taps on touch end, are handled in LateUpdate, so the press and the lift
+    /// are still seen when FixedUpdate does not run that frame.
     /// </summary>
     void LateUpdate() {
         if (died || paused || GUIManager.Instance.guiState == GUIManager.GUIState.Paused || GUIManager.Instance.guiState == GUIManager.GUIState.GameOver) {
@@ -174,6 +168,15 @@ public class TutorialGestureInput : MonoBehaviour {
                     isSwipe = false;
                     _startPos = block.position;
                     _hasMoved = false;
+                    break;
+
+                case TouchPhase.Began:
+                    _startPos = block.position;
+                    _hasMoved = false;
+                    isSwipe = true;
+                    // The flick is timed from the touch's own start.
+                    fingerStartTime = Time.time;
+                    fingerStartPos = block.position;
                     break;
             }
         }

@@ -99,9 +99,12 @@ public class TutorialGuide : MonoBehaviour {
 
 
             if (priority) {
-                // A priority message cuts off the one being typed; it is still queued and taken
-                // off by AddText.
+                // A priority message cuts off the one being typed, which stays queued behind it:
+                // the queue is turned until the new message is its head, taken off by AddText.
                 StopCoroutine("AddText");
+                for (int i = 1; i < _textQueue.Count; i++) {
+                    _textQueue.Enqueue(_textQueue.Dequeue());
+                }
                 _text = text;
 
             }

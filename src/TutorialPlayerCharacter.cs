@@ -23,6 +23,7 @@ public class TutorialPlayerCharacter : MonoBehaviour {
     public bool alive = true;
 
     public GameObject coinPickupText;
+    Coroutine _coinTextRoutine;
 
     public AudioClip jumpClip;
     public AudioClip groundedClip;
@@ -407,8 +408,8 @@ public class TutorialPlayerCharacter : MonoBehaviour {
             col.gameObject.transform.position = Vector3.down * 100;
             coinSound.Play();
             coinPickupText.transform.position = transform.position + 2 * Vector3.up;
-            StopCoroutine("ShowText");
-            StartCoroutine(coinPickupText.GetComponent<CoinPickupText>().ShowText(1));
+            if (_coinTextRoutine != null) StopCoroutine(_coinTextRoutine);
+            _coinTextRoutine = StartCoroutine(coinPickupText.GetComponent<CoinPickupText>().ShowText(1));
         }
         else if (col.gameObject.tag == "Hazard")
         {

@@ -60,6 +60,10 @@ public class MainMenuTests {
 		Assert.Contains("Label \"BRIGHTFORGE PRESENTS\\nHAZUMINO", run.Output);
 		Assert.Contains("OpenURL: http://www.brightforge.example", run.Output);
 		Assert.Contains("Label \"24/08/14", run.After("Box \"INFO\""));
+		// Left from links by the back key, it opens on news alone too.
+		var back = new HostRun("wait 6; click 1140 580; wait 0.5; click 1000 300; wait 0.1; key escape; click 1140 580; wait 0.5; gui", Played);
+		Assert.Contains("Label \"24/08/14", back.After("Box \"INFO\""));
+		Assert.DoesNotContain("[InfoFB]", back.After("Box \"INFO\""));
 	}
 
 	[Fact]

@@ -262,6 +262,10 @@ public class StageTests {
 		Assert.DoesNotContain("NEW WORLD UNLOCKED", secret.Output);
 		Assert.DoesNotContain("UnlockedFinalStageEarly", secret.Output);
 		Assert.DoesNotContain("UnlockedUnityChan", secret.Output);
+		// Nor when its count-down is skipped.
+		var skipped = new HostRun(Play + "wait 9; key space; wait 1.5; gui; prefs", Prefs("Secret World") + "; int = ProgressSecret World = 5600");
+		Assert.Contains("ProgressSecret World = 6010", skipped.Output);
+		Assert.DoesNotContain("NEW WORLD UNLOCKED", skipped.Output);
 	}
 
 	[Fact]
@@ -276,6 +280,13 @@ public class StageTests {
 		Assert.Contains(left, skipped.Output);
 		Assert.Equal(pieces, HostRun.Count(counted.After("[PauseTitle]"), "[BridgePiece]"));
 		Assert.Equal(pieces, HostRun.Count(skipped.After("[PauseTitle]"), "[BridgePiece]"));
+	}
+
+	[Fact]
+	public void ClosingTheUnlockViewASkipOpenedReturnsToTheResults() {
+		var run = new HostRun(Play + "wait 10.5; key space; click 1250 30; wait 0.5; gui", Prefs() + "; int = ProgressGreen Hills = 950");
+		Assert.Contains("Box \"0\" [box] (487, 270, 320, 90)", run.After("[PauseTitle]"));
+		Assert.Equal(20, HostRun.Count(run.After("[PauseTitle]"), "[BridgePiece]"));
 	}
 
 	[Fact]
@@ -345,6 +356,23 @@ public class StageTests {
 			Near(new[] { -5f / 3, (-5f / 3 - 0.4f) * 2, ((-5f / 3 - 0.4f) * 2 - 0.4f) / 3 }, Speeds("Trip", 334, 1001, 2001));
 			Near(new[] { -5.9f, -6.15f }, Speeds("Das Dystopia", 1001, 2001));
 			Near(new[] { -6.4f, -6.4f }, Speeds("Secret World", 1001, 2001));
+		}
+
+		/// <summary>The boost and its ease as the player's jump and peak ask for them, with the player on the ground.</summary>
+		[Fact]
+		public void AJumpBoostEasesBackToTheBaseSpeedAndTheBlocksFollowEachStep() {
+			using (var live = new Live(Prefs())) {
+				var manager = live.Manager;
+				float cruising = manager.globalVelocity;
+				manager.JumpSpeedBoostOn();
+				manager.speedDecreasing = true;
+				live.Do("wait 0.1");
+				Assert.InRange(Block.velocity, cruising - 1.9f, cruising - 0.1f);
+				Assert.Equal(manager.globalVelocity, Block.velocity);
+				live.Do("wait 1");
+				Assert.False(manager.speedDecreasing);
+				Assert.Equal(cruising, Block.velocity);
+			}
 		}
 
 		[Fact]

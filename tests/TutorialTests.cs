@@ -76,10 +76,22 @@ public class TutorialTests {
 	}
 
 	[Fact]
+	public void AJumpOnceTheBlocksAreInUseEasesTheRunBackFromItsPeak() {
+		var run = new HostRun(ToLesson + "drag 1000 400 1000 300 0.5; drag 1000 300 1000 400 0.5; tap 1000 360; wait 0.1; drag 1100 360 900 360 0.1; wait 2; "
+			+ "tap 200 360; wait 0.04; find StartingBlocks; wait 0.12; find StartingBlocks; wait 0.28; find StartingBlocks; wait 0.12; find StartingBlocks");
+		float[] x = Finds(run, "StartingBlocks").Select(l => float.Parse(Regex.Match(l, @"position=\((-?[\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+		float rising = x[0] - x[1], falling = x[2] - x[3];
+		Assert.InRange(rising, 0.3f, 0.4f);
+		Assert.True(falling < rising / 2, rising + " then " + falling);
+	}
+
+	[Fact]
 	public void ABlockHittingTheRunnerKillsIt() {
 		// The block to row 3 whatever its shape, slammed, and the runner jumps into its path.
 		var run = new HostRun(ToLesson + Keys("down", 15) + Keys("up", 14) + "key left; hold space 0.1; wait 1; prefs; wait 4; scene; gui");
 		Assert.Contains("killed yourself\n", run.Output);
+		// The lesson message that the death message cut off comes back after it.
+		Assert.Matches(@"\n(OUCH|OW|OH DEAR|WHOOPS)!\n(sound: .*\n)*DRAG UP AND DOWN TO MOVE THE BLOCK\n", run.Output);
 		Assert.Contains("TutorialCheckpointX = -51\n", run.Output);
 		Assert.Contains("Tutorial\n", run.After("TutorialCheckpointX"));
 		Assert.Contains("Box \"LET'S TRY AGAIN :)\" [Guide]", run.After("Tutorial\n"));

@@ -183,6 +183,7 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) {
 			foreach (var co in Engine._coroutines.Where(c => c.owner == this && c.name == methodName)) co.done = true;
 		}
+		public void StopCoroutine(Coroutine routine) { routine.done = true; }
 		public static void print(object message) { Debug.Log(message); }
 		internal override Component CloneComponent() {
 			var c = (MonoBehaviour)base.CloneComponent();
