@@ -367,7 +367,7 @@ public class MainMenu : MonoBehaviour {
 			if (GUI.Button(new Rect(Screen.width/2 + Screen.width/20, Screen.height/2 + Screen.height/10, Screen.width/6, Screen.height/10), "LOGOUT", mainMenuSkin.GetStyle("LogoutButton"))) {
 				_attemptLogout = false;	
                 SA_Singleton<AndroidTwitterManager>.instance.LogOut();
-				SocialManager.IsAuntifivated = false;
+				SocialManager.IsAuthenticated = false;
 				SocialManager.LogOut();
 				FB.Logout();
 				MainMenuMusic.Instance.PlayLogin(false);

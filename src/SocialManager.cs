@@ -23,7 +23,7 @@ public class SocialManager : MonoBehaviour
 		private bool _readingBestFriendScore;
 		public static Dictionary<string, int> levelHighscores;
 		private static bool IsUserInfoLoaded;
-		public static bool IsAuntifivated = false;
+		public static bool IsAuthenticated = false;
 		private static Texture2D socialScreenshot;
 		#endregion
 
@@ -197,12 +197,12 @@ public class SocialManager : MonoBehaviour
     }
 	
 	public static void PostScoreToTwitter(string text){
-		if(!IsAuntifivated) {
+		if(!IsAuthenticated) {
 			// The text is kept so OnAuth can post it once authentication succeeds.
 			androidTwitterText = text;
 			AndroidTwitterManager.instance.AuthenticateUser();
 		}
-		if(IsAuntifivated) {
+		if(IsAuthenticated) {
 			_instance.AndroidScreenshot(text);
 		}
 	}
@@ -238,7 +238,7 @@ public class SocialManager : MonoBehaviour
 	/// waiting.
 	/// </summary>
 	static void OnAuth() {
-		IsAuntifivated = true;
+		IsAuthenticated = true;
 		if(androidTwitterText != string.Empty){
 			_instance.AndroidScreenshot(androidTwitterText);
 		}
