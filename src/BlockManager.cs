@@ -531,7 +531,7 @@ public class BlockManager : MonoBehaviour {
 			numberObjectsInstantiated++;
 		}
 		activeBlock.GetComponent<Block>().enabled = true;
-		activeBlock.transform.position = (Vector2)new Vector2(transform.position.x, 0);
+		activeBlock.transform.position = new Vector2(transform.position.x, 0);
 		activeBlock.transform.parent = inUseContainer.transform;
 		
 		StartCoroutine(activeBlock.GetComponent<Block>().InitialiseActiveBlock());

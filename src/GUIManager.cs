@@ -293,7 +293,7 @@ public class GUIManager : MonoBehaviour {
 
         // Twenty pieces stand for the whole totalDist: progress 3000 of 10000 gives 6 pieces. The
         // count is capped at 20.
-        numBridgePieces = Mathf.Min(20, (int)(20f*((float)BlockManager.Instance.progress/(float)BlockManager.Instance.totalDist)));
+        numBridgePieces = Mathf.Min(20, (int)(20f*((float)BlockManager.Instance.progress/BlockManager.Instance.totalDist)));
 
         // The bridge is already complete, so the distance shows 0 and there is no count-down.
         if (numBridgePieces == 20) {
@@ -366,7 +366,7 @@ public class GUIManager : MonoBehaviour {
         _isTicking = false;
 
         int distToReach = BlockManager.Instance.finalDist;
-        numBridgePieces = Mathf.Min(20, (int)(20f*((float)(BlockManager.Instance.progress+BlockManager.Instance._score)/(float)BlockManager.Instance.totalDist)));
+        numBridgePieces = Mathf.Min(20, (int)(20f*((float)(BlockManager.Instance.progress+BlockManager.Instance._score)/BlockManager.Instance.totalDist)));
 
         _tickingDistance = distToReach;
         BlockManager.Instance.audio.Stop();

@@ -49,7 +49,7 @@ public class GestureInput : MonoBehaviour {
 		_moveDist = Mathf.Min(45, Screen.height / 18f);
 		_startMoveDist = _moveDist / 3;
 
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 		// Narrower screens, below 1.35, shrink the step: 720 px gives 30.
 		if (aspectRatio < 1.35f) {
 			_moveDist *= 0.75f;

@@ -31,7 +31,7 @@ public class Guide : MonoBehaviour {
 	
 	void Start() {
 		_textQueue = new System.Collections.Queue();
-		float ratio = (float)Screen.width/(float)Screen.height;
+		float ratio = (float)Screen.width/Screen.height;
 		// Screens narrower than 1.55 (4:3 is 1.33) move the guide up 2 units and indent the text
 		// more.
 		if(ratio < 1.55f){

@@ -18,7 +18,7 @@ public class Lightning : MonoBehaviour {
     {
         _originalX = transform.position.x;
 
-        float aRatio = (float)Screen.width / (float)Screen.height;
+        float aRatio = (float)Screen.width / Screen.height;
 
         // Below 16:9 (1.77) the bolt is raised 15 units.
         if (aRatio < 1.77f)

@@ -39,7 +39,7 @@ public class PlayerCharacter : MonoBehaviour {
 		Time.timeScale = 1.0f;
 		QualitySettings.vSyncCount = 1;
 
-		float aspectRatio = (float)Screen.width / (float)Screen.height;
+		float aspectRatio = (float)Screen.width / Screen.height;
 
 		Camera skyboxCam = null;
 		if (GameObject.Find("SkyboxCam") != null) {

@@ -20,7 +20,7 @@ public class ScrollingBackground : MonoBehaviour {
         {
             return;
         }
-        float aRatio = (float)Screen.width / (float)Screen.height;
+        float aRatio = (float)Screen.width / Screen.height;
 
         // Top tiles are raised 6 units on screens narrower than 1.55, about 3:2.
         if (aRatio < 1.55f)

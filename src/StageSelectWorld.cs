@@ -128,7 +128,7 @@ public class StageSelectWorld : MonoBehaviour {
 		}
 
 		// Example: 7 of 10 progress with 5 tiles gives p = 0.7 and 3 tiles.
-		float p = (float)progress / (float)distanceToNext;
+		float p = (float)progress / distanceToNext;
 		int tilesToReveal = (int)(p * myBridge.tiles.Length);
 		if (tilesToReveal == myBridge.tiles.Length && p < 1.0f) {
 			tilesToReveal--;

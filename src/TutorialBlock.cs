@@ -29,7 +29,7 @@ public class TutorialBlock : MonoBehaviour {
 		_rigidbody = GetComponent<Rigidbody2D>();
 		_fixedY = transform.position.y;
 		// Only the Starting block restores the saved checkpoint x.
-		if((int)type == (int)BlockType.Starting && PlayerPrefs.HasKey("TutorialCheckpointX")){
+		if(type == BlockType.Starting && PlayerPrefs.HasKey("TutorialCheckpointX")){
 			transform.position = new Vector3(PlayerPrefs.GetInt("TutorialCheckpointX"), 0f, 0f);
 		}
 	}
@@ -184,7 +184,7 @@ public class TutorialBlock : MonoBehaviour {
 	
 	public void EnableColliders(bool on){
 		// I, O and Starting have one box collider; the other shapes toggle each child collider.
-		if((int)type == (int)BlockType.I || type == BlockType.Starting || type == BlockType.O){
+		if(type == BlockType.I || type == BlockType.Starting || type == BlockType.O){
 			GetComponent<BoxCollider2D>().enabled = on;
 		} else {
 			foreach(GameObject collider in colliders){

@@ -68,7 +68,7 @@ public class TutorialPlayerCharacter : MonoBehaviour {
 
         // Narrower screens widen the field of view. 4:3 (1.33) adds 11, 3:2 (1.5) adds 7, and
         // 16:10 (1.6) or wider is left alone.
-        float aRatio = (float)Screen.width / (float)Screen.height;
+        float aRatio = (float)Screen.width / Screen.height;
 
         Camera skyboxCam = null;
 
