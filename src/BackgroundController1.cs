@@ -37,7 +37,6 @@ public class BackgroundController1 : MonoBehaviour {
 	void Start () 
     {
         h = Random.Range(0f, 1f);
-        Color clear = new Color(0, 0, 0, 0);
 	}
 	
 	// Update is called once per frame

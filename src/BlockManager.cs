@@ -146,9 +146,6 @@ public class BlockManager : MonoBehaviour {
 			distance = 0;
 		}
 		
-		string leaderboardID = "";
-		
-		leaderboardID = googleLeaderboardID;
 		// A negative stored score counts as not connected. -2 marks that no high score is known,
 		// and it also blocks the new-highscore popup in Update, which needs highScore > 0.
 		if (GooglePlayConnection.state == GPConnectionState.STATE_CONNECTED) {
@@ -207,7 +204,7 @@ public class BlockManager : MonoBehaviour {
 		_backupGlobalVelocity = globalVelocity;
 		
 		if (okConnected) {
-			SocialManager.GetFriendBestScore(stageName, leaderboardID);
+			SocialManager.GetFriendBestScore(stageName, googleLeaderboardID);
 		}
 	}
 	
@@ -221,7 +218,7 @@ public class BlockManager : MonoBehaviour {
 				//something went wrong
 				return;
 			} else if (bestScore != -13) {
-				string toDisplay = "" + friendName + " has the high score of " + bestScore;
+				string toDisplay = friendName + " has the high score of " + bestScore;
 				Guide.Instance.DrawText(toDisplay.ToUpper(), false);
 				friendTextDone = true;
 			} else if (bestScore == -13) {
@@ -404,15 +401,11 @@ public class BlockManager : MonoBehaviour {
 	}
 
 	public void UpdateHighScore() {
-		string leaderboardID = "";
-		
-		leaderboardID = googleLeaderboardID;
-		
-		SocialManager.Instance.SaveNewScore (_score, leaderboardID);
+		SocialManager.Instance.SaveNewScore (_score, googleLeaderboardID);
 		if (_score > highScore) {
 			highScore = _score;
 			GUIManager.Instance.newHighScore = true;
-			SocialManager.levelHighscores[leaderboardID] = highScore;
+			SocialManager.levelHighscores[googleLeaderboardID] = highScore;
 		}
 	}
 	

@@ -476,7 +476,7 @@ public class GUIManager : MonoBehaviour {
             offOrScore = "OFF";
         }
 
-        GUI.Box(new Rect(Screen.width/8.5f+Screen.width/3.8f, Screen.height/4.5f+Screen.height/2, Screen.width/4, (Screen.height/8)), string.Empty+offOrScore);
+        GUI.Box(new Rect(Screen.width/8.5f+Screen.width/3.8f, Screen.height/4.5f+Screen.height/2, Screen.width/4, (Screen.height/8)), offOrScore);
 
         gameOverSkin.GetStyle("Box").normal.textColor = Color.white;
         gameOverSkin.GetStyle("ScoreLabel").normal.textColor = Color.white;

@@ -624,10 +624,9 @@ public class MainMenu : MonoBehaviour {
 		if (Input.touchCount > 0) {
 			Touch touch = Input.touches[0];
 
-			float scrollSpeed = 1.0f;
 			// A drag scrolls at three times the finger movement. Touch y grows upward, so dragging
 			// up moves the scroll position down the content.
-			scrollSpeed = scrollSpeed * 3;
+			float scrollSpeed = 3.0f;
 
 			if (touch.phase == TouchPhase.Moved) {
 				scrollPosition.y = scrollPosition.y + (touch.deltaPosition.y * scrollSpeed);

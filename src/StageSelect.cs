@@ -124,10 +124,8 @@ public class StageSelect : MonoBehaviour {
 	
 	IEnumerator LoadScoreForWorld(StageSelectWorld world) {
 		world.highscore = -1;
-		string leaderboard = ""+world.leaderboardID;
-		leaderboard = world.googleLeaderboardID;
-		SocialManager.levelHighscores[leaderboard] = -1;
-		SocialManager.GetMyBestScore(world.name, leaderboard);
+		SocialManager.levelHighscores[world.googleLeaderboardID] = -1;
+		SocialManager.GetMyBestScore(world.name, world.googleLeaderboardID);
 		yield return null;
 	}
 	
@@ -472,7 +470,7 @@ public class StageSelect : MonoBehaviour {
 		string detailString;
 		float height = 1.0f;
 		if(!_selectedWorld.locked) {
-			detailString = ""+_selectedWorld.worldName.ToUpper()+"\n\n\n\nTRAVELLED: \n"+_selectedWorld.progress+"/"+_selectedWorld.distanceToNext+"\n\nHIGHSCORE: \n";
+			detailString = _selectedWorld.worldName.ToUpper()+"\n\n\n\nTRAVELLED: \n"+_selectedWorld.progress+"/"+_selectedWorld.distanceToNext+"\n\nHIGHSCORE: \n";
 			if(_selectedWorld.worldName == "Tutorial") detailString = "TUTORIAL\n\nLEARN HOW TO PLAY";
 			else if(_selectedWorld.highscore == -1) detailString += "LOADING...";
 			else if(_selectedWorld.highscore == -2) detailString += "OFFLINE";
