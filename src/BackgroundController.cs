@@ -47,12 +47,11 @@ public class BackgroundController : MonoBehaviour {
         h = Random.Range(0f, 1f);
         // The integer Range leaves out its upper bound, so the first state is 0 to 3.
         animState = Random.Range(0, 4);
-        Color clear = new Color(0, 0, 0, 0);
-        flowerMat.color = clear;
-        pulseMat.color = clear;
-        sunMat.color = clear;
-        starsMat.color = clear;
-        planesMat.color = clear;
+        flowerMat.color = Color.clear;
+        pulseMat.color = Color.clear;
+        sunMat.color = Color.clear;
+        starsMat.color = Color.clear;
+        planesMat.color = Color.clear;
 	}
 	
 	// Update is called once per frame

@@ -86,7 +86,7 @@ public class PlayerCharacter : MonoBehaviour {
 
 		if (_rigidbody.velocity.y < 0) {
 			// GroundDist updates only while falling and otherwise keeps its last value.
-			hit = Physics2D.Raycast(transform.position, -Vector2.up, System.Single.PositiveInfinity, 1 << LayerMask.NameToLayer("Block"));
+			hit = Physics2D.Raycast(transform.position, -Vector2.up, Mathf.Infinity, 1 << LayerMask.NameToLayer("Block"));
 			if (hit) {
 				_anim.SetFloat("GroundDist", transform.position.y - hit.point.y);
 			} else {

@@ -6,7 +6,7 @@ public class RotatingWorld : MonoBehaviour
 
     void Start()
     {
-        LeanTween.scale(gameObject, new Vector3(1f, 1f, 1f), 1f).setEase(LeanTweenType.easeOutElastic);
+        LeanTween.scale(gameObject, Vector3.one, 1f).setEase(LeanTweenType.easeOutElastic);
     }
 
     void Update()

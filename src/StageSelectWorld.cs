@@ -161,7 +161,7 @@ public class StageSelectWorld : MonoBehaviour {
 	}
 
 	public void DeselectWorld() {
-		LeanTween.scale(this.gameObject, new Vector3(1.0f, 1.0f, 1.0f), 0.25f).setEase(LeanTweenType.easeOutQuad);
+		LeanTween.scale(this.gameObject, Vector3.one, 0.25f).setEase(LeanTweenType.easeOutQuad);
 		// Secret worlds have no arrow.
 		if (secret) {
 			return;

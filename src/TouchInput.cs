@@ -349,13 +349,13 @@ public class TouchInput : MonoBehaviour
 								
 				// The jump region has no box drawn.
 				GUI.Box(_blockSlamRegion.rect, string.Empty, touchSkin.GetStyle ("Slam"));
-				GUI.color = new Color(1f,1f,1f,1f);
+				GUI.color = Color.white;
 				GUI.Box(_blockUpRegion.rect, string.Empty, touchSkin.GetStyle ("Up"));
-				GUI.color = new Color(1f,1f,1f,1f);
+				GUI.color = Color.white;
 				GUI.Box(_blockDownRegion.rect, string.Empty, touchSkin.GetStyle ("Down"));
-				GUI.color = new Color(1f,1f,1f,1f);
+				GUI.color = Color.white;
 				GUI.Box(_blockRotateRegion.rect, string.Empty, touchSkin.GetStyle ("Rotate"));
-				GUI.color = new Color(1f,1f,1f,1f);
+				GUI.color = Color.white;
 			
 
 	}
