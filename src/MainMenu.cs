@@ -549,8 +549,8 @@ public class MainMenu : MonoBehaviour {
 	private void InitInfo() {
 		// Screens narrower than 1.35:1 get the narrower layout. For example 1024x768 is 1.33,
 		// while 1280x720 is 1.78.
-		float width = ((float)Screen.width/Screen.height);
-		if (width < 1.35f) {
+		float aspectRatio = ((float)Screen.width/Screen.height);
+		if (aspectRatio < 1.35f) {
 			print ("ipad");
 			InitInfoiPad();
 			return;

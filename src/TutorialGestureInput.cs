@@ -59,9 +59,9 @@ public class TutorialGestureInput : MonoBehaviour {
             return;
         }
 
-        foreach (Touch touch in Input.touches) {
+        foreach (Touch t in Input.touches) {
             // Touch y is flipped to GUI coordinates to test against the jump region.
-            Vector2 touchPos = new Vector2(touch.position.x, Screen.height - touch.position.y);
+            Vector2 touchPos = new Vector2(t.position.x, Screen.height - t.position.y);
             if (!jumpDisabled) {
                 if (_jumpRegion.rect.Contains(touchPos)) {
                     // Every touch in the left half jumps, once per physics step while it is held.
@@ -74,20 +74,20 @@ public class TutorialGestureInput : MonoBehaviour {
             return;
         }
 
-        Touch block = Input.GetTouch(0);
-        if (_blockControlZone.rect.Contains(block.position) && TutorialBlockManager.Instance.activeBlock != null) {
+        Touch touch = Input.GetTouch(0);
+        if (_blockControlZone.rect.Contains(touch.position) && TutorialBlockManager.Instance.activeBlock != null) {
 
-            switch (block.phase) {
+            switch (touch.phase) {
 
                 case TouchPhase.Moved:
 
-                    float swipeDistVertical = block.position.y - _startPos.y;
-                    float swipeDistHorizontal = block.position.x - _startPos.x;
+                    float swipeDistVertical = touch.position.y - _startPos.y;
+                    float swipeDistHorizontal = touch.position.x - _startPos.x;
 
                     // A rightward drag only moves the reference point, so sideways movement is not
                     // read as an up or down move.
                     if (swipeDistHorizontal > _moveDist) {
-                        _startPos = block.position;
+                        _startPos = touch.position;
                     }
                     else {
                         // Each full step of vertical drag moves the block one step and resets the
@@ -100,23 +100,23 @@ public class TutorialGestureInput : MonoBehaviour {
                                 TutorialBlockManager.Instance.activeBlock.GetComponent<TutorialBlock>().MoveBlockDown();
                             }
                             _hasMoved = true;
-                            _startPos = block.position;
+                            _startPos = touch.position;
                         }
 
 
                         float endTime = Time.time - fingerStartTime;
-                        float endDist = (block.position - fingerStartPos).magnitude;
+                        float endDist = (touch.position - fingerStartPos).magnitude;
 
                         // A leftward flick within 0.1 s and over 13 pixels slams the block;
                         // rightward flicks do nothing.
                         if (isSwipe && endTime < maxSwipeTime && endDist > minSwipeDist) {
-                            Vector2 swipe = block.position - fingerStartPos;
+                            Vector2 swipe = touch.position - fingerStartPos;
                             if (Mathf.Abs(swipe.x) > Mathf.Abs(swipe.y)) {
                                 // LEFT-RIGHT
                                 if (swipe.x < 0) {
                                     TutorialBlockManager.Instance.activeBlock.GetComponent<TutorialBlock>().SlamBlock();
                                     _hasMoved = true;
-                                    fingerStartPos = block.position;
+                                    fingerStartPos = touch.position;
                                     isSwipe = false;
                                 }
 
@@ -126,7 +126,7 @@ public class TutorialGestureInput : MonoBehaviour {
                         else {
                             // Too slow or too short: restart the flick timing from here.
                             fingerStartTime = Time.time;
-                            fingerStartPos = block.position;
+                            fingerStartPos = touch.position;
                         }
                     }
 
@@ -135,7 +135,7 @@ public class TutorialGestureInput : MonoBehaviour {
                 case TouchPhase.Canceled:
                     isSwipe = false;
                     _hasMoved = false;
-                    _startPos = block.position;
+                    _startPos = touch.position;
                     break;
             }
         }
@@ -154,10 +154,10 @@ public class TutorialGestureInput : MonoBehaviour {
             return;
         }
 
-        Touch block = Input.GetTouch(0);
+        Touch touch = Input.GetTouch(0);
         Rect rect = _blockControlZone.rect;
-        if (rect.Contains(block.position) && TutorialBlockManager.Instance.activeBlock != null) {
-            switch (block.phase) {
+        if (rect.Contains(touch.position) && TutorialBlockManager.Instance.activeBlock != null) {
+            switch (touch.phase) {
                 case TouchPhase.Ended:
                     // A touch counts as a tap and rotates only if no move or slam happened during
                     // it.
@@ -166,17 +166,17 @@ public class TutorialGestureInput : MonoBehaviour {
                     }
                     
                     isSwipe = false;
-                    _startPos = block.position;
+                    _startPos = touch.position;
                     _hasMoved = false;
                     break;
 
                 case TouchPhase.Began:
-                    _startPos = block.position;
+                    _startPos = touch.position;
                     _hasMoved = false;
                     isSwipe = true;
                     // The flick is timed from the touch's own start.
                     fingerStartTime = Time.time;
-                    fingerStartPos = block.position;
+                    fingerStartPos = touch.position;
                     break;
             }
         }

@@ -285,10 +285,10 @@ public class TutorialPlayerCharacter : MonoBehaviour {
         TutorialGestureInput.Instance.paused = true;
         TutorialGestureInput.Instance.died = true;
 
-        GameObject startx = GameObject.Find("StartingBlocks");
+        GameObject startingBlocks = GameObject.Find("StartingBlocks");
         // Checkpoint is 8 units right of the starting blocks, never below -51, and stored as an
         // int. Start blocks at -70 give -62, which is raised to -51.
-        float checkpointx = Mathf.Max(startx.transform.position.x + 8, -51);
+        float checkpointx = Mathf.Max(startingBlocks.transform.position.x + 8, -51);
 
         PlayerPrefs.SetInt("TutorialCheckpointX", (int)checkpointx);
         print("checkpoint " + checkpointx);
