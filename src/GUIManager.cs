@@ -460,7 +460,7 @@ public class GUIManager : MonoBehaviour {
 
             GUI.Box(new Rect(Screen.width/11f, Screen.height/4.5f+(Screen.height/2.17f), Screen.width/1.9f, Screen.height/5.5f), string.Empty, gameOverSkin.GetStyle("NewHighScoreOverlay"));
        
-            // These styles are shared and changed in place, so the white at 424 must be restored
+            // These styles are shared and changed in place, so the white set below must be restored
             // in the same pass, or every later label would stay black.
             gameOverSkin.GetStyle("Box").normal.textColor = Color.black;
             gameOverSkin.GetStyle("ScoreLabel").normal.textColor = Color.black;

@@ -66,7 +66,7 @@ public class GestureInput : MonoBehaviour {
 	
 	void SetTouchGUI() {
 		// LTRect uses GUI coordinates with a top-left origin, so this covers the bottom-left
-		// quarter; line 352 flips touch y to match.
+		// quarter; FixedUpdate flips touch y to match.
 		_jumpRegion = new LTRect(0, Screen.height / 2, Screen.width / 2, Screen.height / 2);
 	}
 

@@ -107,7 +107,7 @@ public class StageSelectWorld : MonoBehaviour {
 		//Secret world stuff.
 		if(secret) {
 			// The secret world stays hidden and unclickable until Das Dystopia is unlocked, using
-			// the same key pattern as line 109.
+			// the same key pattern as the lock check above.
 			if(PlayerPrefs.GetInt("UnlockedStageDas Dystopia") == 0) {
 				this.renderer.enabled = false;
 				this.collider.enabled = false;
